@@ -313,7 +313,7 @@ namespace Padající_čtverce
                     }
                 }
             }
-            catch (Exception x) { MessageBox.Show(x.ToString()); }
+            catch (Exception exc) { MessageBox.Show(exc.ToString()); }
 
             return sousedé;
         }
@@ -513,11 +513,11 @@ namespace Padající_čtverce
             bool konec = true;
             int zbývající = 0;
 
-            foreach (Rectangle ruleta in čtverce)
+            foreach (Rectangle čtverec in čtverce)
             {
-                if (ruleta != null)
+                if (čtverec != null)
                 {
-                    Point pozice = NajítPozici(ruleta);
+                    Point pozice = NajítPozici(čtverec);
                     ArrayList sousedé = NajítSousedy(pozice);
                     if (sousedé.Count != 0)
                     {
