@@ -100,7 +100,7 @@ namespace Padající_čtverce
 
             // The old timer is stopped before a new one is created; otherwise both would keep
             // ticking and the clock would count twice as fast.
-            if (čas != null) { čas.Stop(); };
+            if (čas != null) { čas.Stop(); }
             sekund = 0;
             textČas.Text = "0:00";
             
@@ -153,7 +153,7 @@ namespace Padající_čtverce
         {
             sekund++;
             // Example: 125 seconds gives 2 minutes and 5 seconds, shown as "2:05".
-            int minut = (int)Math.Floor((double)(sekund / 60.0));
+            int minut = sekund / 60;
             int zbývajícíSekundy = sekund % 60;
             textČas.Text = String.Format("{0}:{1:D2}", minut, zbývajícíSekundy);
         }
@@ -235,7 +235,7 @@ namespace Padající_čtverce
         }
 
         /// <summary>
-        /// Highlights the clicked square's whole group. A lone square gives an empty neighbour list
+        /// Highlights the hovered square's whole group. A lone square gives an empty neighbour list
         /// and is not highlighted, matching the rule that groups of at least two can be removed.
         /// </summary>
         private void ČtverecHover(Rectangle čtverec, bool najíždění)
@@ -249,8 +249,8 @@ namespace Padající_čtverce
                     sousedé.Add(pozice);
                     foreach (Point sousedníČtverec in sousedé)
                     {
-                        // Each neighbour is visited once, and the square itself is added at the
-                        // end, so every member of the group gets the same opacity and cursor.
+                        // The search result already holds the square itself, so adding it
+                        // again only sets it twice, and the whole group gets the same look.
                         čtverec = čtverce[(int)sousedníČtverec.X, (int)sousedníČtverec.Y];
                         if (najíždění)
                         {
@@ -371,9 +371,9 @@ namespace Padající_čtverce
                 ArrayList sousedé = NajítSousedy(pozice);
                 if (sousedé.Count != 0)
                 {
-                    // Triangular score n(n+1)/2, where n is the neighbour count before the square
-                    // itself is added. Example: n = 3 gives 6 points.
-                    PřidatBody((int)Math.Floor((double)sousedé.Count / 2.0 * ((double)sousedé.Count + 1.0)));
+                    // Triangular score n(n+1)/2, where n is the group size, since the search result
+                    // already holds the clicked square. Example: n = 3 gives 6 points.
+                    PřidatBody(sousedé.Count * (sousedé.Count + 1) / 2);
                     sousedé.Add(pozice);
                     foreach (Point soused in sousedé)
                     {

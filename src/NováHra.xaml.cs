@@ -46,8 +46,7 @@ namespace Padající_čtverce
         /// </summary>
         private void OznačeníPole(object sender, RoutedEventArgs e)
         {
-            TextBox _textBox = sender as TextBox;
-            _textBox.SelectAll();
+            (sender as TextBox).SelectAll();
         }
     }
 }
